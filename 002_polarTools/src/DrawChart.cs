@@ -154,11 +154,11 @@ namespace polarTools
                 pt[1] = setOrigin4FreqGraph(pt3[1] * mTrans1 * mScale1, rect);
                 ggg.DrawLine(pen, pt[0], pt[1]);
                 // XTick is overwritten here and the change persists after this method. The step
-                // grows per decade (10 below 200, 100 up to 2000, then 1000), so lines fall on
+                // grows per decade (10 below 100, 100 up to 1000, then 1000), so lines fall on
                 // 1-2-...-9 multiples. The field keeps the last step set on the way out.
-                if (i < 200) XTick = 10;
-                else if (i >= 200 && i < 2000) XTick = 100;
-                else if (i >= 2000) XTick = 1000;
+                if (i < 100) XTick = 10;
+                else if (i >= 100 && i < 1000) XTick = 100;
+                else if (i >= 1000) XTick = 1000;
             }
             // Verical Log lines
 
@@ -624,13 +624,12 @@ namespace polarTools
                     pt[j] = setOrigin2Center(pS.X, pS.Y, polarRect);
                 }
                 i = pt3.GetLength(1) / 4 * 3;
-                for (j = 0; j < pt3.GetLength(0); j++)
+                // As for ZSlice, the reversed half skips both end rows, which the first half
+                // already holds.
+                for (j = 1; j < pt3.GetLength(0) - 1; j++)
                 {
                     pS = pt3[pt3.GetLength(0) - 1 - j, i] * mScale2 * mAE;
-                    // When j is 0 the index is length(0)-2, which overwrites the last point
-                    // written above so the halves share it. The reversed half starts at index
-                    // length(0)-2, so pt must hold at least 2*length(0)-2 points.
-                    pt[pt3.GetLength(0) + j - 2] = setOrigin2Center(pS.X, pS.Y, polarRect);
+                    pt[pt3.GetLength(0) + j - 1] = setOrigin2Center(pS.X, pS.Y, polarRect);
                 }
                 ggg.DrawPolygon(pen, pt);
             }
