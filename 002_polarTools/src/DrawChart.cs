@@ -120,11 +120,13 @@ namespace polarTools
                         }
                         ggg.DrawLines(pen, ptDrw);
                     }
+                    pen.Dispose();
                 }
             }
 
 
             pen = new Pen(GridStyle.lineColor, GridStyle.lineThickness);
+            SolidBrush sb = new SolidBrush(LabelColor);
             Point3[] pt3 = new Point3[2];
             PointF[] pt = new PointF[2];
             ///////////
@@ -181,7 +183,7 @@ namespace polarTools
                         str = (temp[i] / 1000).ToString();
                         L = ggg.MeasureString(str, LabelFont);
                         ggg.DrawLine(Pens.DarkGray, pt[0], pt[1]);
-                        ggg.DrawString(str, LabelFont, new SolidBrush(LabelColor),
+                        ggg.DrawString(str, LabelFont, sb,
                             pt[0].X - L.Width / 2, rect.Height - YOffset + 10);
                     }
 
@@ -189,7 +191,7 @@ namespace polarTools
                 //Xlabel
                 str = "Frequency (kHz)";
                 L = ggg.MeasureString(str, LabelFont);
-                ggg.DrawString(str, LabelFont, new SolidBrush(LabelColor),
+                ggg.DrawString(str, LabelFont, sb,
                     (rect.Width - L.Width - XOffset / 2) / 2, rect.Height - L.Height - 10);
             
 
@@ -202,7 +204,7 @@ namespace polarTools
                 pt[0] = setOrigin4FreqGraph(pt3[0] * mTrans1 * mScale1, rect);
                 str = q.ToString("0.0").PadLeft(6);  // change prec as needed
                 L = ggg.MeasureString(str, LabelFont);
-                ggg.DrawString(str, LabelFont, new SolidBrush(LabelColor), XOffset/2 - L.Width,
+                ggg.DrawString(str, LabelFont, sb, XOffset/2 - L.Width,
                     pt[0].Y - L.Height / 2);
                 
             }
@@ -214,7 +216,7 @@ namespace polarTools
             // Adding L.Width centres the rotated string vertically.
             ggg.TranslateTransform(XOffset / 8, (rect.Height + L.Width) / 2);
             ggg.RotateTransform(270);
-            ggg.DrawString(str, LabelFont, new SolidBrush(LabelColor),
+            ggg.DrawString(str, LabelFont, sb,
                 0f, 0f);
             ggg.Restore(s1);
 
@@ -229,7 +231,7 @@ namespace polarTools
                 str = q.ToString("0").PadLeft(5);  // change prec as needed
                 L = ggg.MeasureString(str, LabelFont);
                 ggg.DrawString(str, LabelFont,
-                    new SolidBrush(LabelColor),
+                    sb,
                     rect.Width - XOffset, pt[0].Y - L.Height / 2);
                 
             }
@@ -239,16 +241,19 @@ namespace polarTools
             s1 = ggg.Save();
             ggg.TranslateTransform(XOffset / 8, (rect.Height + L.Width) / 2);
             ggg.RotateTransform(270);
-            ggg.DrawString(str, LabelFont, new SolidBrush(LabelColor),
+            ggg.DrawString(str, LabelFont, sb,
                 0f, rect.Width - XOffset + L.Height + 22);
             ggg.Restore(s1);
 
 
             //Logo
             L = ggg.MeasureString(mainTitle, LogoFont);
-            ggg.DrawString(mainTitle, LogoFont, new SolidBrush(LogoColor),
+            sb.Color = LogoColor;
+            ggg.DrawString(mainTitle, LogoFont, sb,
                 rect.Width - L.Width, rect.Height - L.Height);
             drawLegend(ggg, dcl, rect);
+            pen.Dispose();
+            sb.Dispose();
        }
 
         private void drawLegend(Graphics ggg, DataCollection dcl, Rectangle rect)
@@ -301,6 +306,7 @@ namespace polarTools
             float vv = tt / 2; //half the width of the sample line
 
             Pen pen = new Pen(this.legendColor);
+            SolidBrush sb = new SolidBrush(this.legendColor);
 
             Rectangle rlei = new Rectangle((int)x - (int)r, (int)y - (int)d, (int)(2 * r), (int)(2 * d));
 
@@ -319,6 +325,7 @@ namespace polarTools
                     float zz = rlei.Y + q * space + (2 * q - 1) * tab;
 
                     {
+                        pen.Dispose();
                         pen = new Pen(ds.seriesLineStyle.lineColor, ds.seriesLineStyle.lineThickness + 1);
                         pen.DashStyle = ds.seriesLineStyle.lineDashStyle;
 
@@ -327,14 +334,16 @@ namespace polarTools
                         ggg.DrawLine(pen, pl, pll);
                         StringFormat sl = new StringFormat();
                         sl.Alignment = StringAlignment.Near;
-                        ggg.DrawString(ds.seriesName, legendFont, new SolidBrush(this.legendColor),
+                        ggg.DrawString(ds.seriesName, legendFont, sb,
                             new PointF(yy, zz-8.0f), sl);
+                        sl.Dispose();
 
                     }
                     q++;
                 }
             }
             pen.Dispose();
+            sb.Dispose();
         }
 
 
@@ -693,6 +702,7 @@ namespace polarTools
                         // Colour is taken from the corner point (n, j) alone and does not average
                         // the cell.
                         Color cc = AddColor(pt3[n, j], zmin, zmax);
+                        pen.Dispose();
                         pen = new Pen(cc, ds.seriesLineStyle.lineThickness);
                         pen.DashStyle = ds.seriesLineStyle.lineDashStyle;
                     }
@@ -741,7 +751,8 @@ namespace polarTools
                         pt[3] = new PointF(pt2[i + 1, j].X, pt2[i + 1, j].Y);
                     }
                     Color cc = AddColor(pt3[i, j], zmin, zmax);
-                    // A new brush is made for each cell, and only the last one is disposed.
+                    // A new brush is made for each cell, after the previous one is disposed.
+                    sb.Dispose();
                     sb = new SolidBrush(cc);
                     ggg.FillPolygon(sb, pt);
                     if (ds.seriesLineStyle.lineIsVisible)
@@ -788,6 +799,7 @@ namespace polarTools
             for (int i = 0; i < 63; i++)
             {
                 Color cc = AddColor(pt3[i], zmin, zmax);
+                sb.Dispose();
                 sb = new SolidBrush(cc);
 
                 // The Y axis is flipped: zmin lands at the bottom edge y+h and zmax at the top
@@ -803,6 +815,7 @@ namespace polarTools
             }
 
             ggg.DrawRectangle(pen, x, y, w, h);
+            sb.Dispose();
             sb = new SolidBrush(TickColor);
 
             float d = 0.1f * w; //d is the length of the line from legend frame to tick
@@ -822,6 +835,7 @@ namespace polarTools
             ggg.DrawString("(dB)".PadLeft(5), this.TickFont, sb, x + w + 5, 5);
             pen.Dispose();
             sb.Dispose();
+            sfXlabel.Dispose();
         }
 
         private void drawDataTitle(Graphics ggg, DataSeries ds, int flag, Rectangle polarRect)
