@@ -76,7 +76,7 @@ namespace polarTools
         {
 
             Pen pen;
-            DataSeries ds = null;
+            DataSeries ds;
             for (int i = 0; i < dcl.DataSeriesList.Count; i++)
             {
                 if (((DataSeries)dcl.DataSeriesList[i]).seriesIsVisible)
@@ -170,7 +170,7 @@ namespace polarTools
                 // Only these fixed 1-2-5 frequencies get a darker line and a label, and only when
                 // they lie within XMin..XMax.
                 float[] temp = { 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000, 20000 };
-                string str = "";
+                string str;
                 for (int i = 0; i < temp.Length; i++)
                 {
                     if ((temp[i] >= XMin) && (temp[i] <= XMax))
@@ -272,8 +272,6 @@ namespace polarTools
             }
 
             float x, y, r, d, h, w, space, tab;
-            x = 0;
-            y = 0;
             // Measured from the first label before the loop, which is safe because an empty list
             // has already returned above.
             SizeF sf = ggg.MeasureString(labels[0], legendFont);
@@ -300,10 +298,7 @@ namespace polarTools
             tab = space / 2;
 
             
-            float s = 8;
-            float hh = s / 2;
             float tt = 10; //width of the sample line
-            float vv = tt / 2; //half the width of the sample line
 
             Pen pen = new Pen(this.legendColor);
             SolidBrush sb = new SolidBrush(this.legendColor);
@@ -316,7 +311,6 @@ namespace polarTools
             {
                 if (ds.seriesIsVisible)
                 {
-                    float xx = rlei.X + space + vv;
                     // The label X is based on rlei.X, so it sits one sample line width plus two
                     // spaces right of the box edge.
                     float yy = rlei.X + space * 2 + tt;
@@ -357,13 +351,11 @@ namespace polarTools
             private PointF setOrigin4FreqGraph(Point3 pt, Rectangle rect)
             {
 
-                PointF p = new PointF();
                 float x = pt.X + XOffset / 2;
                 // The frequency graph origin sits at the bottom left of the plot area, inset by
                 // XOffset/2 horizontally and YOffset vertically.
                 float y = rect.Height - pt.Y - YOffset;
-                p = new PointF(x, y);
-                return p;
+                return new PointF(x, y);
 
             }
 
@@ -454,7 +446,7 @@ namespace polarTools
                             }
                         }
                         ggg.DrawLines(pen, pt);
-                    };
+                    }
 
                     // The outer unit circle is drawn solid; it marks the 0 dB boundary at radius
                     // 1.
@@ -471,10 +463,9 @@ namespace polarTools
                     }
                     ggg.DrawLines(penB, pt);
 
-                    Point3 pt31 = new Point3();                    
                     for (float r = XMin; r <= this.XMax; r += this.XTick)
                     {
-                        pt31 = new Point3(r, 0, 0, 1);
+                        Point3 pt31 = new Point3(r, 0, 0, 1);
                         pt31 *= mScale2;
                         // Inverts the radius normalisation. r = 0 gives MinGraph, and r = 1 gives
                         // 0 dB.
@@ -502,7 +493,7 @@ namespace polarTools
             {
                 Point3[] axes = new Point3[7];  // coordinates of axes
                 PointF[] ptAxes = new PointF[7];
-                float d = 0;
+                float d;
                 // The polar views use axes just past the unit radius (1.15). Otherwise a length of
                 // 1000 in data units is used, unscaled.
                 if (flag == 2 || flag == 3) d = 1.15f;
@@ -600,7 +591,7 @@ namespace polarTools
 
             Point3[,] pt3 = ds.seriesPointArray;
             PointF[] pt = new PointF[pt3.GetLength(1)];
-            Point3 pS = new Point3();
+            Point3 pS;
             int i, j;
             // Each slice takes rows or columns of the grid of first index i and second index j.
             // ZSlice joins column 0 with the mirrored middle column to form a closed outline.
