@@ -169,18 +169,18 @@ namespace polarTools
                 SizeF L;
                 // Only these fixed 1-2-5 frequencies get a darker line and a label, and only when
                 // they lie within XMin..XMax.
-                float[] temp = { 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000, 20000 };
+                float[] labelFreqs = { 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000, 20000 };
                 string str;
-                for (int i = 0; i < temp.Length; i++)
+                for (int i = 0; i < labelFreqs.Length; i++)
                 {
-                    if ((temp[i] >= XMin) && (temp[i] <= XMax))
+                    if ((labelFreqs[i] >= XMin) && (labelFreqs[i] <= XMax))
                     {
-                        pt3[0] = new Point3((float)Math.Log10(temp[i]), Y1Min, 0, 1);
-                        pt3[1] = new Point3((float)Math.Log10(temp[i]), Y1Max, 0, 1);
+                        pt3[0] = new Point3((float)Math.Log10(labelFreqs[i]), Y1Min, 0, 1);
+                        pt3[1] = new Point3((float)Math.Log10(labelFreqs[i]), Y1Max, 0, 1);
                         pt[0] = setOrigin4FreqGraph(pt3[0] * mTrans1 * mScale1, rect);
                         pt[1] = setOrigin4FreqGraph(pt3[1] * mTrans1 * mScale1, rect);
                         // Labels are in kHz: 500 shows as 0.5 and 20000 as 20.
-                        str = (temp[i] / 1000).ToString();
+                        str = (labelFreqs[i] / 1000).ToString();
                         L = ggg.MeasureString(str, LabelFont);
                         ggg.DrawLine(Pens.DarkGray, pt[0], pt[1]);
                         ggg.DrawString(str, LabelFont, sb,
@@ -303,7 +303,7 @@ namespace polarTools
             Pen pen = new Pen(this.legendColor);
             SolidBrush sb = new SolidBrush(this.legendColor);
 
-            Rectangle rlei = new Rectangle((int)x - (int)r, (int)y - (int)d, (int)(2 * r), (int)(2 * d));
+            Rectangle legendRect = new Rectangle((int)x - (int)r, (int)y - (int)d, (int)(2 * r), (int)(2 * d));
 
             int q;
             q = 1;
@@ -311,25 +311,25 @@ namespace polarTools
             {
                 if (ds.seriesIsVisible)
                 {
-                    // The label X is based on rlei.X, so it sits one sample line width plus two
-                    // spaces right of the box edge.
-                    float yy = rlei.X + space * 2 + tt;
+                    // The label X is based on legendRect.X, so it sits one sample line width plus
+                    // two spaces right of the box edge.
+                    float labelX = legendRect.X + space * 2 + tt;
                     // Row q (from 1) is centred at space*q + tab*(2q-1) below the box top, which
                     // makes rows 12 pixels apart.
-                    float zz = rlei.Y + q * space + (2 * q - 1) * tab;
+                    float rowY = legendRect.Y + q * space + (2 * q - 1) * tab;
 
                     {
                         pen.Dispose();
                         pen = new Pen(ds.seriesLineStyle.lineColor, ds.seriesLineStyle.lineThickness + 1);
                         pen.DashStyle = ds.seriesLineStyle.lineDashStyle;
 
-                        PointF pl = new PointF(rlei.X + space, zz);
-                        PointF pll = new PointF(rlei.X + space + tt, zz);
+                        PointF pl = new PointF(legendRect.X + space, rowY);
+                        PointF pll = new PointF(legendRect.X + space + tt, rowY);
                         ggg.DrawLine(pen, pl, pll);
                         StringFormat sl = new StringFormat();
                         sl.Alignment = StringAlignment.Near;
                         ggg.DrawString(ds.seriesName, legendFont, sb,
-                            new PointF(yy, zz-8.0f), sl);
+                            new PointF(labelX, rowY-8.0f), sl);
                         sl.Dispose();
 
                     }
@@ -465,12 +465,12 @@ namespace polarTools
 
                     for (float r = XMin; r <= this.XMax; r += this.XTick)
                     {
-                        Point3 pt31 = new Point3(r, 0, 0, 1);
-                        pt31 *= mScale2;
+                        Point3 labelPt = new Point3(r, 0, 0, 1);
+                        labelPt *= mScale2;
                         // Inverts the radius normalisation. r = 0 gives MinGraph, and r = 1 gives
                         // 0 dB.
                         string str = (MinGraph * (1 - r)).ToString("0");
-                        ggg.DrawString(str, TickFont, new SolidBrush(TickColor), setOrigin2Center(pt31.X, pt31.Y, polarRect));
+                        ggg.DrawString(str, TickFont, new SolidBrush(TickColor), setOrigin2Center(labelPt.X, labelPt.Y, polarRect));
                     }
                 }
                 pen.Dispose();
@@ -763,8 +763,8 @@ namespace polarTools
             if (!IsColorLegend) return;
             Pen pen = new Pen(TickColor, 1);
             SolidBrush sb = new SolidBrush(TickColor);
-            StringFormat sfXlabel = new StringFormat();
-            sfXlabel.Alignment = StringAlignment.Near;
+            StringFormat sfTickLabel = new StringFormat();
+            sfTickLabel.Alignment = StringAlignment.Near;
             SizeF fontSize = ggg.MeasureString("A", TickFont);
            
             int x, y, w, h;
@@ -820,13 +820,13 @@ namespace polarTools
                 // Tick labels use the same mapping as the rings, MinGraph*(1-z). With zmax 1, the
                 // ticks at 0, 0.25, 0.5, 0.75 and 1 read -80, -60, -40, -20 and 0.
                 ggg.DrawString((MinGraph * (1 - i)).ToString("0.0").PadLeft(5),
-                    this.TickFont, sb, new PointF(x + w + 5, z - fontSize.Height / 2), sfXlabel);
+                    this.TickFont, sb, new PointF(x + w + 5, z - fontSize.Height / 2), sfTickLabel);
             }
 
             ggg.DrawString("(dB)".PadLeft(5), this.TickFont, sb, x + w + 5, 5);
             pen.Dispose();
             sb.Dispose();
-            sfXlabel.Dispose();
+            sfTickLabel.Dispose();
         }
 
         private void drawDataTitle(Graphics ggg, DataSeries ds, int flag, Rectangle polarRect)
